@@ -85,6 +85,8 @@ public class PlayerController : MonoBehaviour
             currentJump = jumpHeightForce;
         }
         
+        // A release ends the extra height of the jump, so a later press in the air adds none.
+        if (!inputValue.isPressed) extraHeightUsed = 0.1f;
         isJumping = inputValue.isPressed;
     }
 }
