@@ -136,9 +136,9 @@ public class AudioManager : MonoBehaviour
     {
         try
         {
-            // The start level is read but the curve always runs from 0 dB down, so a fade from a
-            // quieter level first jumps up.
+            // The curve runs down from the start level, so a fade from a quieter level never jumps up.
             group.audioMixer.GetFloat(parameterName, out float startVolumeDb);
+            float startLinear = Mathf.Pow(10f, startVolumeDb / 20f);
             float elapsed = 0f;
             
             while (elapsed < duration)
@@ -146,7 +146,7 @@ public class AudioManager : MonoBehaviour
                 ct.ThrowIfCancellationRequested();
                 elapsed += Time.deltaTime;
                 float t = elapsed / duration;
-                float dB = LinearToDecibel(1f - t);
+                float dB = LinearToDecibel(startLinear * (1f - t));
                 group.audioMixer.SetFloat(parameterName, dB);
                 await Task.Yield();
             }

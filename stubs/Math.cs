@@ -93,6 +93,7 @@ namespace UnityEngine
     {
         public static float Max(float a, float b) => MathF.Max(a, b);
         public static float Log10(float f) => MathF.Log10(f);
+        public static float Pow(float f, float p) => MathF.Pow(f, p);
         public static float Clamp01(float value) => MathF.Min(MathF.Max(value, 0f), 1f);
     }
 

@@ -58,6 +58,9 @@ public class MenuTests : SceneTest
     public void EachGroupsCallCancelsOnlyThatGroupsFade()
     {
         scene.Wait(4f);
+        scene.audioManager.StopGameplay(1f);
+        scene.Wait(0.5f);
+        Assert.Equal(-80f, scene.Volume("gameplayVolume"));
         scene.audioManager.PlayGameplay(1f);
         scene.audioManager.StopMainMenu(2f);
         scene.Wait(0.5f);
