@@ -29,8 +29,8 @@ public class WorldLoader : MonoBehaviour
             SpawnNewPiece();
             DeleteOldestPiece();
             
-            // Reset to 0 rather than subtracting 40, so the overshoot from that frame is lost.
-            _distanceTravelled = 0f;
+            // Subtracting 40 keeps the overshoot from that frame, so spawns keep pace with travel.
+            _distanceTravelled -= 40f;
         }
         
         foreach (var piece in spawnedWorldPieces)
