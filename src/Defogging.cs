@@ -99,8 +99,6 @@ public class Defogging : MonoBehaviour
         _wasClicking = _cursorClick;
         UpdateAllLines();
 
-        // _currentLine can become null mid-press once all its points have expired, which ends
-        // drawing until the next press.
         if (!_cursorClick || _currentLine == null) return;
         
         if (Vector2.Distance(_cursorPos, _lastPoint) >= distanceBetweenPoints)
@@ -165,11 +163,12 @@ public class Defogging : MonoBehaviour
                 }
             }
 
-            if (line.points.Count == 0)
+            // The current line stays while the press lasts, even once all its points have expired,
+            // so moving on draws into it.
+            if (line.points.Count == 0 && line != _currentLine)
             {
                 Destroy(line.lineRenderer.gameObject);
                 _lines.RemoveAt(i);
-                if (line == _currentLine) _currentLine = null;
             }
             else
             {

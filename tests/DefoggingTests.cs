@@ -51,15 +51,13 @@ public class DefoggingTests : SceneTest
         Assert.Equal(1, trail.positionCount);
         Assert.InRange(trail.widthCurve.keys[0].value, 0.8f, 1f);
         scene.Wait(1f);
-        Assert.Empty(scene.trails);
-        Assert.False(trail);
+        Assert.Equal(0, trail.positionCount);
         scene.Send("Point", new Vector2(500f, 500f));
         scene.Wait(Frame);
-        Assert.Empty(scene.trails);
+        Assert.Equal(1, trail.positionCount);
         scene.Send("Click", 0f);
-        scene.Wait(Frame);
-        scene.Send("Click", 1f);
-        scene.Wait(Frame);
-        Assert.Single(scene.trails);
+        scene.Wait(2.1f);
+        Assert.Empty(scene.trails);
+        Assert.False(trail);
     }
 }
