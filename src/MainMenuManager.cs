@@ -84,18 +84,16 @@ public class MainMenuManager : MonoBehaviour
 
     private async Task FadeToBlack(float duration = 1f)
     {
-        var s = _fader.style;
         // The opacity change is animated by the USS transition, and the delay only waits for it to
         // finish in real time.
-        s.transitionDuration = new StyleList<TimeValue>(new System.Collections.Generic.List<TimeValue> { new TimeValue(duration) });
+        _fader.style.transitionDuration = new StyleList<TimeValue>(new System.Collections.Generic.List<TimeValue> { new TimeValue(duration) });
         _fader.style.opacity = 1;
         await Task.Delay((int)(duration * 1000));
     }
 
     private async Task FadeToContent(float duration = 1f)
     {
-        var s = _fader.style;
-        s.transitionDuration = new StyleList<TimeValue>(new System.Collections.Generic.List<TimeValue> { new TimeValue(duration) });
+        _fader.style.transitionDuration = new StyleList<TimeValue>(new System.Collections.Generic.List<TimeValue> { new TimeValue(duration) });
         _fader.style.opacity = 0;
         await Task.Delay((int)(duration * 1000));
     }
