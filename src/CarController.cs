@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using UnityEngine.Serialization;
 
 /// <summary>
 /// Simulates a driver who cruises near a target speed, brakes to a halt, waits a random red light,

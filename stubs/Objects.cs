@@ -125,13 +125,3 @@ namespace UnityEngine
         }
     }
 }
-
-namespace UnityEngine.Serialization
-{
-    /// <summary>
-    /// Holds the namespace that the scripts import; nothing of it is called.
-    /// </summary>
-    internal static class Namespace
-    {
-    }
-}
